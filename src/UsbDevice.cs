@@ -1,0 +1,40 @@
+using System;
+
+namespace VELLENO.WIN._002
+{
+    /// <summary>
+    /// Wraps a device id string and slices fixed-width VID and PID fields out of it.
+    /// </summary>
+    public class UsbDevice
+    {
+        public UsbDevice(string deviceId, string description)
+        {
+            DeviceId = deviceId;
+            Description = description;
+        }
+
+        public string DeviceId { get; private set; }
+        public string Description { get; private set; }
+
+        public string VID
+        {
+            get { return GetIdentifierPart("VID_"); }
+        }
+
+        public string PID
+        {
+            get { return GetIdentifierPart("PID_"); }
+        }
+
+        /// <summary>
+        /// Takes the four characters that follow the marker, so "USB\VID_1234&amp;PID_ABCD" gives
+        /// "1234" for "VID_" and "ABCD" for "PID_". The fixed +4 matches only four-character
+        /// markers.
+        /// </summary>
+        private string GetIdentifierPart(string identifier)
+        {
+            var start = DeviceId.IndexOf(identifier, StringComparison.Ordinal);
+            return DeviceId.Substring(start + 4).Substring(0, 4);
+        }
+    }
+}
