@@ -229,7 +229,7 @@ namespace VELLENO.WIN._002
                         nextAction = "NO_ACTION_NECESSARY";
                         return -12;
                     }
-                    if (File.Exists("last_acces_time_file") && File.Exists(@"keystore\\enc_private_key"))
+                    if (File.Exists("last_acces_time_file") && File.Exists(Path.Combine("keystore", "enc_private_key")))
                     {
                         GlobalStatus.app_Status = 8; // RDS Ready
                         GlobalStatus.error_code = 0;
