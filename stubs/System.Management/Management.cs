@@ -1,9 +1,9 @@
 // Stand-in for WMI (System.Management) under Mono, whose own only throws. Not Windows' code:
 // only the members that the program calls. The machine's plugged-in devices are the lines of a
 // text file, "DeviceID Description", named by PNP_DEVICES_FILE (read when a query runs or a
-// watcher starts) or else pnp_devices.txt beside
-// the exe. Queries over Win32_PnPEntity answer from it, and watchers poll it for lines added
-// (__InstanceCreationEvent) or removed (__InstanceDeletionEvent).
+// watcher starts) or else pnp_devices.txt beside the exe. Queries over Win32_PnPEntity answer
+// from it, and watchers poll it for lines added (__InstanceCreationEvent) or removed
+// (__InstanceDeletionEvent).
 namespace System.Management
 {
     using System.Collections;
