@@ -107,6 +107,23 @@ namespace VELLENO.WIN._002.Tests
         }
 
         [Fact]
+        public void DeviceInfoSaysWhenTheRdServiceIsNotInstalled()
+        {
+            Environment.SetEnvironmentVariable("ProgramFiles(x86)", Path.Combine(TestMachine.Root, "nothing-installed"));
+            try
+            {
+                using (var deviceInfo = new DeviceInfo())
+                {
+                    Assert.Equal("RD Service is not installed", TestMachine.ReadDialog(() => deviceInfo.ShowDialog(), "DeviceInfo", "labelInfo"));
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("ProgramFiles(x86)", TestMachine.Root);
+            }
+        }
+
+        [Fact]
         public void CaptureShowsSuccess()
         {
             TestMachine.UseRdCore("capture_errCode=0");
