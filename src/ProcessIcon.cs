@@ -55,12 +55,14 @@ internal class ProcessIcon : IDisposable
 		item.Click += DeviceInfo_Click;
 		item.Image = Resources.info__1_;
 		menu.Items.Add(item);
+		sep = new ToolStripSeparator();
 		menu.Items.Add(sep);
 		item = new ToolStripMenuItem();
 		item.Text = "Capture";
 		item.Click += Capture_Click;
 		item.Image = Resources.Capture2;
 		menu.Items.Add(item);
+		sep = new ToolStripSeparator();
 		menu.Items.Add(sep);
 		item = new ToolStripMenuItem();
 		item.Text = "Key Rotation";
@@ -74,6 +76,7 @@ internal class ProcessIcon : IDisposable
 		item.Click += configurer_rdclick;
 		item.Image = Resources.settingicon;
 		menu.Items.Add(item);
+		sep = new ToolStripSeparator();
 		menu.Items.Add(sep);
 		item = new ToolStripMenuItem();
 		item.Text = "RD Service Restart";
@@ -100,12 +103,13 @@ internal class ProcessIcon : IDisposable
 	}
 
 	/// <summary>
-	/// Only the last menu item created in Display is disposed here. The NotifyIcon and the menu are
-	/// not disposed.
+	/// Disposes the last menu item created in Display, the menu with its items, and the tray icon.
 	/// </summary>
 	public void Dispose()
 	{
 		item.Dispose();
+		menu.Dispose();
+		icon.Dispose();
 	}
 
 	private void Exit_Click(object sender, EventArgs e)
@@ -161,7 +165,7 @@ internal class ProcessIcon : IDisposable
 		}
 		// isAboutLoaded is true only while the modal About box is showing.
 		isAboutLoaded = true;
-		AboutBox aboutBox = new AboutBox();
+		using AboutBox aboutBox = new AboutBox();
 		string text = ConfigRead.ReadConfigVersion();
 		// The version shown comes from the config reader, not from the assembly.
 		aboutBox.label3.Text = "Version: " + text;
@@ -176,7 +180,7 @@ internal class ProcessIcon : IDisposable
 		if (!deviceinfoclick)
 		{
 			deviceinfoclick = true;
-			DeviceInfo deviceInfo = new DeviceInfo();
+			using DeviceInfo deviceInfo = new DeviceInfo();
 			deviceInfo.ShowDialog();
 			deviceinfoclick = false;
 		}
@@ -194,7 +198,7 @@ internal class ProcessIcon : IDisposable
 			MessageBoxButtons buttons = MessageBoxButtons.OKCancel;
 			if (MessageBox.Show(text, caption, buttons, MessageBoxIcon.Exclamation) == DialogResult.OK)
 			{
-				Capture capture = new Capture();
+				using Capture capture = new Capture();
 				capture.ShowDialog();
 			}
 			captureclick = false;

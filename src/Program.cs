@@ -13,6 +13,7 @@ namespace VELLENO.WIN._002
     using System.IO.Ports;
     using System.Linq;
     using System.Management;
+    using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
     using System.Security.Cryptography.X509Certificates;
     using System.ServiceProcess;
@@ -65,11 +66,12 @@ namespace VELLENO.WIN._002
         /// Processes the mc.
         /// </summary>
         /// <returns>The status</returns>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static int ProcessMC()
         {
             GlobalRdStatus.ProcessMCStatus = true;
 
-            int retVal = -1;
+            int retVal = string.IsNullOrEmpty(nextAction) ? -1 : 0;
 
             if (string.IsNullOrEmpty(nextAction))
             {
@@ -216,6 +218,7 @@ namespace VELLENO.WIN._002
                     NotifyUserDeviceNotRegd();
                     DetachDeviceAndTryAgain(15000);
                     GlobalRdStatus.ProcessMCStatus = false;
+                    nextAction = string.Empty;
                     return -11;
                 }
                 else if (nextAction == "NO_ACTION_NECESSARY")
@@ -284,7 +287,7 @@ namespace VELLENO.WIN._002
         /// <returns>The status</returns>
         public static int ProcessAttach()
         {
-            int attachStatus = -10;
+            int attachStatus = -5;
             try
             {
                 attachStatus = Helper.attach_device(); //attach_device
@@ -1043,6 +1046,12 @@ namespace VELLENO.WIN._002
 
             try
             {
+                if (WinTrust.VerifyFile(assemblyName) != 0)
+                {
+                    log.Error("Dll/Exe sign check failed.");
+                    return false;
+                }
+
                 X509Certificate2 cert = new X509Certificate2(X509Certificate.CreateFromSignedFile(assemblyName));
 
                 X509Chain chain = new X509Chain();
@@ -1762,7 +1771,7 @@ namespace VELLENO.WIN._002
 
             try
             {
-                environment = ConfigurationManager.AppSettings["ENVIRONMENT"];
+                environment = ConfigurationManager.AppSettings["ENVIRONMENT"] ?? environment;
             }
             catch (System.Exception ex)
             {
@@ -1770,7 +1779,7 @@ namespace VELLENO.WIN._002
 
             try
             {
-                dev_pub_key_validity = ConfigurationManager.AppSettings["dev_pub_key_validity"];
+                dev_pub_key_validity = ConfigurationManager.AppSettings["dev_pub_key_validity"] ?? dev_pub_key_validity;
             }
             catch (System.Exception ex)
             {
@@ -1778,7 +1787,7 @@ namespace VELLENO.WIN._002
 
             try
             {
-                mgmt_init_path_stating = ConfigurationManager.AppSettings["mgmt_init_path_stating"];
+                mgmt_init_path_stating = ConfigurationManager.AppSettings["mgmt_init_path_stating"] ?? mgmt_init_path_stating;
             }
             catch (System.Exception ex)
             {
@@ -1786,7 +1795,7 @@ namespace VELLENO.WIN._002
 
             try
             {
-                mgmt_key_rotation_path_stating = ConfigurationManager.AppSettings["mgmt_key_rotation_path_stating"];
+                mgmt_key_rotation_path_stating = ConfigurationManager.AppSettings["mgmt_key_rotation_path_stating"] ?? mgmt_key_rotation_path_stating;
             }
             catch (System.Exception ex)
             {
@@ -1794,7 +1803,7 @@ namespace VELLENO.WIN._002
 
             try
             {
-                mgmt_update_path_stating = ConfigurationManager.AppSettings["mgmt_update_path_stating"];
+                mgmt_update_path_stating = ConfigurationManager.AppSettings["mgmt_update_path_stating"] ?? mgmt_update_path_stating;
             }
             catch (System.Exception ex)
             {
@@ -1802,7 +1811,7 @@ namespace VELLENO.WIN._002
 
             try
             {
-                mgmt_uidai_cert_update_path_stating = ConfigurationManager.AppSettings["mgmt_uidai_cert_update_path_stating"];
+                mgmt_uidai_cert_update_path_stating = ConfigurationManager.AppSettings["mgmt_uidai_cert_update_path_stating"] ?? mgmt_uidai_cert_update_path_stating;
             }
             catch (System.Exception ex)
             {
@@ -1810,7 +1819,7 @@ namespace VELLENO.WIN._002
 
             try
             {
-                mgmt_uidai_cert_update_status_path_stating = ConfigurationManager.AppSettings["mgmt_uidai_cert_update_status_path_stating"];
+                mgmt_uidai_cert_update_status_path_stating = ConfigurationManager.AppSettings["mgmt_uidai_cert_update_status_path_stating"] ?? mgmt_uidai_cert_update_status_path_stating;
             }
             catch (System.Exception ex)
             {
@@ -1818,7 +1827,7 @@ namespace VELLENO.WIN._002
 
             try
             {
-                mgmt_init_path = ConfigurationManager.AppSettings["mgmt_init_path"];
+                mgmt_init_path = ConfigurationManager.AppSettings["mgmt_init_path"] ?? mgmt_init_path;
             }
             catch (System.Exception ex)
             {
@@ -1826,7 +1835,7 @@ namespace VELLENO.WIN._002
 
             try
             {
-                mgmt_key_rotation_path = ConfigurationManager.AppSettings["mgmt_key_rotation_path"];
+                mgmt_key_rotation_path = ConfigurationManager.AppSettings["mgmt_key_rotation_path"] ?? mgmt_key_rotation_path;
             }
             catch (System.Exception ex)
             {
@@ -1834,7 +1843,7 @@ namespace VELLENO.WIN._002
 
             try
             {
-                mgmt_update_path = ConfigurationManager.AppSettings["mgmt_update_path"];
+                mgmt_update_path = ConfigurationManager.AppSettings["mgmt_update_path"] ?? mgmt_update_path;
             }
             catch (System.Exception ex)
             {
@@ -1842,7 +1851,7 @@ namespace VELLENO.WIN._002
 
             try
             {
-                mgmt_uidai_cert_update_path = ConfigurationManager.AppSettings["mgmt_uidai_cert_update_path"];
+                mgmt_uidai_cert_update_path = ConfigurationManager.AppSettings["mgmt_uidai_cert_update_path"] ?? mgmt_uidai_cert_update_path;
             }
             catch (System.Exception ex)
             {
@@ -1850,7 +1859,7 @@ namespace VELLENO.WIN._002
 
             try
             {
-                mgmt_uidai_cert_update_status_path = ConfigurationManager.AppSettings["mgmt_uidai_cert_update_status_path"];
+                mgmt_uidai_cert_update_status_path = ConfigurationManager.AppSettings["mgmt_uidai_cert_update_status_path"] ?? mgmt_uidai_cert_update_status_path;
             }
             catch (System.Exception ex)
             {

@@ -114,10 +114,12 @@ namespace VELLENO.WIN._002
             }
 
 
-            try
+            bool ResFlag = false;
+            for (int port = startPort; port <= endPort; port++)
             {
-                bool ResFlag = false;
-                for (int port = startPort; port <= endPort; port++)
+                // A port that answers with another HTTP error, or with a reply that does not
+                // parse, is passed over like one that does not answer.
+                try
                 {
                     string uri = uriSchema + "://127.0.0.1" + ":" + port.ToString();
                     // A cheap OPTIONS probe with a 1 s timeout weeds out ports before the slower 4
@@ -129,16 +131,16 @@ namespace VELLENO.WIN._002
                         response = HttpCallRDService(uri, 0);
                         if (response != null && response.Length > 0)
                         {
-                            ResFlag = true;
                             rdStatus = ParseDiscoverDeviceXML(uri, response);
+                            ResFlag = true;
                         }
                     }
-                    if (ResFlag == true)
-                        break;
                 }
-            }
-            catch (Exception ex)
-            {
+                catch (Exception ex)
+                {
+                }
+                if (ResFlag == true)
+                    break;
             }
 
             // Clearing deviceStatus on failure stops Capture() from reusing a stale READY state.

@@ -28,12 +28,16 @@ namespace VELLENO.WIN._002
 
         /// <summary>
         /// Takes the four characters that follow the marker, so "USB\VID_1234&amp;PID_ABCD" gives
-        /// "1234" for "VID_" and "ABCD" for "PID_". The fixed +4 matches only four-character
-        /// markers.
+        /// "1234" for "VID_" and "ABCD" for "PID_", or an empty string when the marker is missing.
+        /// The fixed +4 matches only four-character markers.
         /// </summary>
         private string GetIdentifierPart(string identifier)
         {
             var start = DeviceId.IndexOf(identifier, StringComparison.Ordinal);
+            if (start < 0)
+            {
+                return string.Empty;
+            }
             return DeviceId.Substring(start + 4).Substring(0, 4);
         }
     }

@@ -8,9 +8,8 @@ namespace VELLENO.WIN._002
     {
         public bool IsServiceExists(string serviceName)
         {
-            // ServiceName matching is case-sensitive here, although Windows service names
-            // themselves are not.
-            return ServiceController.GetServices().Any(serviceController => serviceController.ServiceName.Equals(serviceName));
+            // Windows service names are not case-sensitive.
+            return ServiceController.GetServices().Any(serviceController => serviceController.ServiceName.Equals(serviceName, StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>
@@ -19,21 +18,20 @@ namespace VELLENO.WIN._002
         /// </summary>
         public void StartService(string serviceName)
         {
-            var sc = new ServiceController { ServiceName = serviceName };
+            using var sc = new ServiceController { ServiceName = serviceName };
             if (sc.Status == ServiceControllerStatus.Stopped)
             {
                 try
                 {
                     // Start the service if the current status is stopped.
                     sc.Start();
-                    // WaitForStatus has no timeout, so it blocks the calling thread until Running
-                    // is reached.
-                    sc.WaitForStatus(ServiceControllerStatus.Running);
+                    // The wait ends with a TimeoutException after 30 seconds.
+                    sc.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
                 }
-                catch (InvalidOperationException ex)
+                catch (SystemException ex)
                 {
-                    // InvalidOperationException is also raised for an unknown service name, and
-                    // here it is reported only through a message box.
+                    // A start that fails or times out, and an unknown service name, are reported
+                    // only through a message box.
                     MessageBox.Show("Exception come in start service");
                 }
             }
@@ -41,7 +39,7 @@ namespace VELLENO.WIN._002
 
         public void StopService(string serviceName)
         {
-            var sc = new ServiceController { ServiceName = serviceName };
+            using var sc = new ServiceController { ServiceName = serviceName };
             if (sc.Status == ServiceControllerStatus.Running)
             {
                 try
@@ -71,12 +69,11 @@ namespace VELLENO.WIN._002
                     }
 
                     MessageBox.Show("After sc.stop()");
-                    // This wait is unbounded and blocks the UI thread until the service reaches
-                    // Stopped.
-                    sc.WaitForStatus(ServiceControllerStatus.Stopped);
+                    // The wait ends with a TimeoutException after 30 seconds.
+                    sc.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
                     MessageBox.Show("After waitforstatus()");
                 }
-                catch (InvalidOperationException ex)
+                catch (SystemException ex)
                 {
                     MessageBox.Show("Exception come in stop service");
                 }
@@ -85,7 +82,7 @@ namespace VELLENO.WIN._002
 
         public bool IsServiceRunning(string serviceName)
         {
-            var sc = new ServiceController { ServiceName = serviceName };
+            using var sc = new ServiceController { ServiceName = serviceName };
             // Reading Status throws InvalidOperationException when the service does not exist.
             if (sc.Status == ServiceControllerStatus.Running)
             {

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Xunit;
 
 namespace VELLENO.WIN._002.Tests
@@ -40,6 +41,28 @@ namespace VELLENO.WIN._002.Tests
             Assert.Equal(returned, Program.ProcessMC());
             Assert.Equal(errorCode, GlobalStatus.error_code);
             Assert.Equal(appStatus, GlobalStatus.app_Status);
+        }
+
+        [Fact]
+        public void ProcessMcResumesTheActionThatAFailureLeft()
+        {
+            TestMachine.UseRdCore("step=0 NO_ACTION_NECESSARY", "step=-1 NO_ACTION_NECESSARY");
+            Assert.Equal(-12, Program.ProcessMC());
+            Assert.Equal(0, Program.ProcessMC());
+            Assert.Equal(8, GlobalStatus.app_Status);
+        }
+
+        [Fact]
+        public void ProcessMcCalledWhileItRunsWaitsForItsTurn()
+        {
+            TestMachine.UseRdCore("step=0 KEY_ROTATION_RETRY", "step=0 NO_ACTION_NECESSARY", "step=0 NO_ACTION_NECESSARY", "step=0 INIT_RETRY");
+            int first = int.MinValue;
+            var worker = new Thread(() => first = Program.ProcessMC());
+            worker.Start();
+            TestMachine.WaitUntil(() => TestMachine.LastCoreStatus() == "Init returned 0, next action KEY_ROTATION_RETRY");
+            Assert.Equal(-2, Program.ProcessMC());
+            worker.Join();
+            Assert.Equal(0, first);
         }
     }
 }

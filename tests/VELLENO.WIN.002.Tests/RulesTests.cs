@@ -35,6 +35,7 @@ namespace VELLENO.WIN._002.Tests
             var device = new UsbDevice(@"USB\VID_28ED&PID_1024\0001", "Aratek A600");
             Assert.Equal("28ED", device.VID);
             Assert.Equal("1024", device.PID);
+            Assert.Empty(new UsbDevice(@"USB\ROOT_HUB30\4&1D2A5B3&0&0", "USB Root Hub").VID);
         }
 
         [Fact]
