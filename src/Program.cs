@@ -722,7 +722,7 @@ namespace VELLENO.WIN._002
         private static void Main(string[] args)
         {
             Version version = GetOSVersion();
-            if (version == null || (Convert.ToInt32(version.Major.ToString()) < 10))
+            if (version == null || version.Major < 10)
             {
                 NotifyUserForOSNotSupported();
                 return;
@@ -817,7 +817,7 @@ namespace VELLENO.WIN._002
         /// </summary>
         public static void detectBiometricScanner()
         {
-            List<UsbDevice> connectedUSBDevices = GeConnectedUSBDevices();
+            List<UsbDevice> connectedUSBDevices = GetConnectedUSBDevices();
 
             foreach (DictionaryEntry vidPids in hashtable)
             {
@@ -945,7 +945,7 @@ namespace VELLENO.WIN._002
                 }
             }
 
-            new Program.HardwareWatcher();
+            new HardwareWatcher();
             while (true)
             {
                 processMcStatus = ProcessMC();
@@ -979,7 +979,6 @@ namespace VELLENO.WIN._002
             int retVal = -5;
             try
             {
-                var AkmdmFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RefDll");
                 retVal = Helper.Initialize_process("Aratek_A600");
             }
             catch (System.Exception ex)
@@ -1013,15 +1012,11 @@ namespace VELLENO.WIN._002
         /// Gets the connected usb devices.
         /// </summary>
         /// <returns>The USB devices</returns>
-        private static List<UsbDevice> GeConnectedUSBDevices()
+        private static List<UsbDevice> GetConnectedUSBDevices()
         {
             ManagementObjectCollection collection;
             using (var searcher = new ManagementObjectSearcher("SELECT * FROM Win32_PnPEntity where DeviceID Like \"USB%\""))
                 collection = searcher.Get();
-
-            var usbDevices = collection.Cast<ManagementBaseObject>().Select(device => new UsbDevice(
-                    (string)device.GetPropertyValue("DeviceID"),
-                    (string)device.GetPropertyValue("Description"))).ToList();
 
             var devices = new List<UsbDevice>();
             foreach (var device in collection)
@@ -1102,9 +1097,7 @@ namespace VELLENO.WIN._002
         {
             var RDMSRefDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RefDll");
 
-            bool result = false;
-
-            result = VerifyCommonDll();
+            bool result = VerifyCommonDll();
 
             if (!result)
             {
@@ -1132,8 +1125,7 @@ namespace VELLENO.WIN._002
                 return false;
             }
 
-            var RDMCMantraDllPath = Path.Combine(RDMSRefDir, "RDMC_Mantra.dll");
-            result = ValidateAssembly(RDMCMantraDllPath);
+            result = ValidateAssembly(Path.Combine(RDMSRefDir, "RDMC_Mantra.dll"));
             if (!result)
             {
                 return false;
@@ -1145,8 +1137,7 @@ namespace VELLENO.WIN._002
                 return false;
             }
 
-            var RDMC3mDllPath = Path.Combine(RDMSRefDir, "RDMC_3M.dll");
-            result = ValidateAssembly(RDMC3mDllPath);
+            result = ValidateAssembly(Path.Combine(RDMSRefDir, "RDMC_3M.dll"));
 
             if (!result)
             {
@@ -1181,8 +1172,7 @@ namespace VELLENO.WIN._002
                 return false;
             }
 
-            var RDMCMorphoDllPath = Path.Combine(RDMSRefDir, "RDMC_Morpho.dll");
-            result = ValidateAssembly(RDMCMorphoDllPath);
+            result = ValidateAssembly(Path.Combine(RDMSRefDir, "RDMC_Morpho.dll"));
             if (!result)
             {
                 return false;
@@ -1293,8 +1283,7 @@ namespace VELLENO.WIN._002
                 return false;
             }
 
-            var UareUDllPath = Path.Combine(RDMSRefDir, "RDMC_iSign.dll");
-            result = ValidateAssembly(UareUDllPath);
+            result = ValidateAssembly(Path.Combine(RDMSRefDir, "RDMC_iSign.dll"));
             if (!result)
             {
                 return false;
@@ -1336,9 +1325,7 @@ namespace VELLENO.WIN._002
         {
             var RDMSRefDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RefDll");
 
-            bool result = false;
-
-            result = VerifyCommonDll();
+            bool result = VerifyCommonDll();
 
             if (!result)
             {
@@ -1364,8 +1351,7 @@ namespace VELLENO.WIN._002
             }
             else if (deviceType == "2")
             {
-                var RDMCMantraDllPath = Path.Combine(RDMSRefDir, "RDMC_Mantra.dll");
-                result = ValidateAssembly(RDMCMantraDllPath);
+                result = ValidateAssembly(Path.Combine(RDMSRefDir, "RDMC_Mantra.dll"));
                 if (!result)
                 {
                     return false;
@@ -1381,8 +1367,7 @@ namespace VELLENO.WIN._002
             }
             else if (deviceType == "3")
             {
-                var RDMC3mDllPath = Path.Combine(RDMSRefDir, "RDMC_3M.dll");
-                result = ValidateAssembly(RDMC3mDllPath);
+                result = ValidateAssembly(Path.Combine(RDMSRefDir, "RDMC_3M.dll"));
 
                 if (!result)
                 {
@@ -1421,8 +1406,7 @@ namespace VELLENO.WIN._002
             }
             else if (deviceType == "4")
             {
-                var RDMCMorphoDllPath = Path.Combine(RDMSRefDir, "RDMC_Morpho.dll");
-                result = ValidateAssembly(RDMCMorphoDllPath);
+                result = ValidateAssembly(Path.Combine(RDMSRefDir, "RDMC_Morpho.dll"));
                 if (!result)
                 {
                     return false;
@@ -1487,8 +1471,7 @@ namespace VELLENO.WIN._002
             }
             else if (deviceType == "5")
             {
-                var RDMCTCS1SDllPath = Path.Combine(RDMSRefDir, "RDMC_TCS1S.dll");
-                result = ValidateAssembly(RDMCTCS1SDllPath);
+                result = ValidateAssembly(Path.Combine(RDMSRefDir, "RDMC_TCS1S.dll"));
                 if (!result)
                 {
                     return false;
@@ -1511,8 +1494,7 @@ namespace VELLENO.WIN._002
             }
             else if (deviceType == "6")
             {
-                var RDMCUareUDllPath = Path.Combine(RDMSRefDir, "RDMC_UareU.dll");
-                result = ValidateAssembly(RDMCUareUDllPath);
+                result = ValidateAssembly(Path.Combine(RDMSRefDir, "RDMC_UareU.dll"));
                 if (!result)
                 {
                     return false;
@@ -1550,11 +1532,9 @@ namespace VELLENO.WIN._002
 
         public static bool VerifyCommonDll()
         {
-            bool result = false;
-
             var RDMSRefDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RefDll");
 
-            result = ValidateAssembly(Path.Combine(RDMSRefDir, "iengine_ansi_iso.dll"));
+            bool result = ValidateAssembly(Path.Combine(RDMSRefDir, "iengine_ansi_iso.dll"));
 
             if (!result)
             {
@@ -1667,8 +1647,7 @@ namespace VELLENO.WIN._002
                 return false;
             }
 
-            var AratekKmdmDllPath = Path.Combine(RDMSRefDir, "libopenjp2.dll");
-            result = ValidateAssembly(AratekKmdmDllPath);
+            result = ValidateAssembly(Path.Combine(RDMSRefDir, "libopenjp2.dll"));
             if (!result)
             {
                 return false;
@@ -1976,19 +1955,19 @@ namespace VELLENO.WIN._002
 
                     string hardwareId = string.Join("|", (string[])target["HardwareID"]);
 
-                    var hardwarIdSplit = hardwareId.Split(new[] { "\\", "|", "&", "_" }, StringSplitOptions.None);
+                    var hardwareIdSplit = hardwareId.Split(new[] { "\\", "|", "&", "_" }, StringSplitOptions.None);
 
-                    int idx_vid = Array.IndexOf(hardwarIdSplit, "VID");
-                    int idx_pid = Array.IndexOf(hardwarIdSplit, "PID");
+                    int idx_vid = Array.IndexOf(hardwareIdSplit, "VID");
+                    int idx_pid = Array.IndexOf(hardwareIdSplit, "PID");
                     string pid = "";
                     string vid = "";
                     if (idx_vid > -1)
                     {
-                        vid = hardwarIdSplit[idx_vid + 1];
+                        vid = hardwareIdSplit[idx_vid + 1];
                     }
                     if (idx_pid > -1)
                     {
-                        pid = hardwarIdSplit[idx_pid + 1];
+                        pid = hardwareIdSplit[idx_pid + 1];
                     }
 
                     var vidAndPid = (string)hashtable[deviceType];
@@ -2036,20 +2015,20 @@ namespace VELLENO.WIN._002
 
                     string hardwareId = string.Join("|", (string[])target["HardwareID"]);
 
-                    var hardwarIdSplit = hardwareId.Split(new[] { "\\", "|", "&", "_" }, StringSplitOptions.None);
+                    var hardwareIdSplit = hardwareId.Split(new[] { "\\", "|", "&", "_" }, StringSplitOptions.None);
 
-                    int idx_vid = Array.IndexOf(hardwarIdSplit, "VID");
-                    int idx_pid = Array.IndexOf(hardwarIdSplit, "PID");
+                    int idx_vid = Array.IndexOf(hardwareIdSplit, "VID");
+                    int idx_pid = Array.IndexOf(hardwareIdSplit, "PID");
 
                     string pid = "";
                     string vid = "";
                     if (idx_vid > -1)
                     {
-                        vid = hardwarIdSplit[idx_vid + 1];
+                        vid = hardwareIdSplit[idx_vid + 1];
                     }
                     if (idx_pid > -1)
                     {
-                        pid = hardwarIdSplit[idx_pid + 1];
+                        pid = hardwareIdSplit[idx_pid + 1];
                     }
 
                     string deviceName = string.Empty;
@@ -2163,18 +2142,18 @@ namespace VELLENO.WIN._002
             /// Finds the key.
             /// </summary>
             /// <param name="value">The value</param>
-            /// <param name="hashTabl">Hashtable</param>
+            /// <param name="hashTable">Hashtable</param>
             /// <returns>The key of the matching value, or an empty string</returns>
-            public string FindKey(string value, Hashtable hashTabl)
+            public string FindKey(string value, Hashtable hashTable)
             {
                 string key = "";
 
-                IDictionaryEnumerator idicEnu = hashTabl.GetEnumerator();
-                while (idicEnu.MoveNext())
+                IDictionaryEnumerator enumerator = hashTable.GetEnumerator();
+                while (enumerator.MoveNext())
                 {
-                    if (idicEnu.Value.ToString().Equals(value))
+                    if (enumerator.Value.ToString().Equals(value))
                     {
-                        key = idicEnu.Key.ToString();
+                        key = enumerator.Key.ToString();
                     }
                 }
                 return key;
