@@ -45,7 +45,7 @@ internal class ProcessIcon : IDisposable
 	{
 		item = new ToolStripMenuItem();
 		item.Text = "RD Service Status";
-		item.Click += status_Click;
+		item.Click += Status_Click;
 		item.Image = Resources.rd_status;
 		menu.Items.Add(item);
 		sep = new ToolStripSeparator();
@@ -73,7 +73,7 @@ internal class ProcessIcon : IDisposable
 		menu.Items.Add(sep);
 		item = new ToolStripMenuItem();
 		item.Text = "Configure RD Service";
-		item.Click += configurer_rdclick;
+		item.Click += ConfigureRD_Click;
 		item.Image = Resources.settingicon;
 		menu.Items.Add(item);
 		sep = new ToolStripSeparator();
@@ -156,11 +156,11 @@ internal class ProcessIcon : IDisposable
 		{
 			list.Add(form);
 		}
-		foreach (Form item in list)
+		foreach (Form form in list)
 		{
-			if (item.Name == "AboutBox")
+			if (form.Name == "AboutBox")
 			{
-				item.Dispose();
+				form.Dispose();
 			}
 		}
 		// isAboutLoaded is true only while the modal About box is showing.
@@ -219,9 +219,9 @@ internal class ProcessIcon : IDisposable
 			{
 				// On OK the keystore access time is deleted and then the process ends.
 				// Environment.Exit does not return.
-				RDSManager rDSManager = new RDSManager();
-				rDSManager.init();
-				rDSManager.delete_Keystoreaccesstime();
+				RDSManager rdsManager = new RDSManager();
+				rdsManager.init();
+				rdsManager.delete_Keystoreaccesstime();
 				Environment.Exit(Environment.ExitCode);
 				keyrotationclick = false;
 			}
@@ -232,7 +232,7 @@ internal class ProcessIcon : IDisposable
 		}
 	}
 
-	private void configurer_rdclick(object sender, EventArgs e)
+	private void ConfigureRD_Click(object sender, EventArgs e)
 	{
 		// The same snapshot-then-dispose pattern closes an open settings window before a fresh one
 		// is shown.
@@ -241,17 +241,17 @@ internal class ProcessIcon : IDisposable
 		{
 			list.Add(form);
 		}
-		foreach (Form item in list)
+		foreach (Form form in list)
 		{
-			if (item.Name == "configuresetting")
+			if (form.Name == "configuresetting")
 			{
-				item.Dispose();
+				form.Dispose();
 			}
 		}
 		configuresetting.Showconfigure();
 	}
 
-	private void status_Click(object sender, EventArgs e)
+	private void Status_Click(object sender, EventArgs e)
 	{
 		// OpenForms is copied first because disposing a form removes it from
 		// Application.OpenForms. Disposing during direct enumeration would change the collection
@@ -261,29 +261,29 @@ internal class ProcessIcon : IDisposable
 		{
 			list.Add(form);
 		}
-		foreach (Form item in list)
+		foreach (Form form in list)
 		{
 			// Any earlier status box is closed, so only one is shown at a time.
-			if (item.Name == "mymessageBox")
+			if (form.Name == "mymessageBox")
 			{
-				item.Dispose();
+				form.Dispose();
 			}
 		}
 		string text = string.Empty;
 		// The native call fills this 256-byte buffer with an ANSI string. The buffer is freed in
 		// finally, and if the call throws, text stays empty.
-		IntPtr intPtr = Marshal.AllocHGlobal(256);
+		IntPtr statusPtr = Marshal.AllocHGlobal(256);
 		try
 		{
-			Helper.Get_Last_RDservice_Status(intPtr);
-			text = Marshal.PtrToStringAnsi(intPtr);
+			Helper.Get_Last_RDservice_Status(statusPtr);
+			text = Marshal.PtrToStringAnsi(statusPtr);
 		}
 		catch (Exception)
 		{
 		}
 		finally
 		{
-			Marshal.FreeHGlobal(intPtr);
+			Marshal.FreeHGlobal(statusPtr);
 		}
 		// Status codes 2 to 9 are checked before any error code, so a set app_Status always wins
 		// over error_code. If neither matches, no box is shown.

@@ -28,7 +28,7 @@ namespace VELLENO.WIN._002.Tests
             using (var icon = new ProcessIcon())
             {
                 icon.Display();
-                TestMachine.Click(icon, "configurer_rdclick");
+                TestMachine.Click(icon, "ConfigureRD_Click");
             }
 
             using (Form form = Application.OpenForms.Cast<Form>().Single(f => f.Name == "configuresetting"))
@@ -70,21 +70,21 @@ namespace VELLENO.WIN._002.Tests
             {
                 icon.Display();
                 GlobalStatus.error_code = -9;
-                TestMachine.Click(icon, "status_Click");
+                TestMachine.Click(icon, "Status_Click");
                 Form box = Application.OpenForms.Cast<Form>().Single(f => f.Name == "mymessageBox");
                 Assert.Equal("KeyRotation Failed", TestMachine.Text(box, "labelMessage"));
                 Assert.Equal("Initialize_process returned 0", TestMachine.Text(box, "labelStatus"));
 
                 // A success status wins over an error code, and the earlier box is closed.
                 GlobalStatus.app_Status = 8;
-                TestMachine.Click(icon, "status_Click");
+                TestMachine.Click(icon, "Status_Click");
                 Assert.True(box.IsDisposed);
                 box = Application.OpenForms.Cast<Form>().Single(f => f.Name == "mymessageBox");
                 Assert.Equal("Ixveren RD Service Is Running", TestMachine.Text(box, "labelMessage"));
 
                 GlobalStatus.app_Status = 0;
                 GlobalStatus.error_code = -20;
-                TestMachine.Click(icon, "status_Click");
+                TestMachine.Click(icon, "Status_Click");
                 box = Application.OpenForms.Cast<Form>().Single(f => f.Name == "mymessageBox");
                 Assert.StartsWith("Make sure the FP scanner Device is connected", TestMachine.Text(box, "labelStatus"));
                 box.Dispose();
