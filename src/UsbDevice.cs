@@ -29,7 +29,6 @@ namespace VELLENO.WIN._002
         /// <summary>
         /// Takes the four characters that follow the marker, so "USB\VID_1234&amp;PID_ABCD" gives
         /// "1234" for "VID_" and "ABCD" for "PID_", or an empty string when the marker is missing.
-        /// The fixed +4 matches only four-character markers.
         /// </summary>
         private string GetIdentifierPart(string identifier)
         {
@@ -38,7 +37,7 @@ namespace VELLENO.WIN._002
             {
                 return string.Empty;
             }
-            return DeviceId.Substring(start + 4).Substring(0, 4);
+            return DeviceId.Substring(start + identifier.Length).Substring(0, 4);
         }
     }
 }
