@@ -350,15 +350,13 @@ namespace VELLENO.WIN._002
         /// </summary>
         public string test_Device_Info()
         {
-            String ret = String.Empty;
             string urlList = string.Empty;
             String result = String.Empty;
 
             urlList = DiscoverDeviceWithFormat();
             if (string.IsNullOrEmpty(urlList))
             {
-                ret = "-1|Device Discovery Failed";
-                return ret;
+                return "-1|Device Discovery Failed";
             }
 
             string strDeviceInfo = String.Empty;
